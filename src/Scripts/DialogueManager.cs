@@ -137,10 +137,10 @@ public class DialogueManager : MonoBehaviour
         }
 
         //Check if dialogue was transferred
-        CheckDialogueTransfer();
+        bool transferred = CheckDialogueTransfer();
 
         //Transfer might have ended dialogue;
-        if (dialogues.Count == 0)
+        if (transferred || dialogues.Count == 0)
         {
             return;
         }
@@ -162,7 +162,7 @@ public class DialogueManager : MonoBehaviour
         dialogueArea.SetActive(false);
     }
 
-    private void CheckDialogueTransfer()
+    private bool CheckDialogueTransfer()
     {
         //If the next dialogue is a transfer dialogue, do not go past it.
         if (dialogues.Peek()[0].Equals('{'))
@@ -179,8 +179,10 @@ public class DialogueManager : MonoBehaviour
 
             //transfer to next dialogue.
             StartConversation(nPCs[flag]);
+            return true;
 
         }
+        return false;
     }
 
 
