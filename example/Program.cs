@@ -1,6 +1,5 @@
-// The host's part of the game, as Unity does it: builds scene 0 (the tutorial) and scene 1 (the
-// timed level) with their objects and serialized fields, runs the frames, and turns each line
-// of standard input into a click, a mouse move or time passing.
+// The host's part, as Unity plays it: builds scene 0 (the tutorial) and scene 1 (the timed
+// level) with their serialized fields, runs the frames and turns each input line into a click.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -19,21 +18,22 @@ public static class Game
     // In the order of the DialogueManager's nPCs, which "{N" hands the talk on to.
     public static readonly NPC[] Npcs =
     {
-        Npc("Dexter", 5, "0", "Psst! Grab the paper balls behind the desk.", "Then see what the Chef is cooking.",
-            "1", "Nice! Now throw one at Germione.", "2", "Ha! Did you see her face?",
-            "3", "The whole school is in chaos!", "Germione is coming, act normal.", "{1", "4", "What a mess. Run!"),
-        Npc("Germione Hanger", 2, "0", "Go away, I am studying.", "1", "Ouch! Who threw that?", "PROFESSOR!",
-            "4", "My notes! Everything is ruined!", "I am telling on you!"),
-        Npc("Cafeteria Chef", 3, "0", "Lunch is at noon. Out of my kitchen!",
-            "1", "#-1", "Today it is mystery meat.", "Now shoo!", "#-2", "Why, thank you! Have a cookie.",
-            "#-3", "Help? Sure, bring this soup to Dexter.", "{0",
-            "2", "#-1", "Still mystery meat.", "#-2", "No more cookies.", "#-3", "Thanks for the help!"),
-        Npc("Proffesor McRonald", 2, "0", "Good morning. No running in the halls.",
-            "1", "Is that a paper ball in your hand?", "Detention! Game over."),
+        Npc("Dexter", 5, "0", "Psst! Grab the paper balls.", "Then go see the Chef.",
+            "1", "Now throw one at Germione.", "2", "Ha! Her face!",
+            "3", "The school is in chaos!", "Here comes Germione.", "{1", "4", "Run!"),
+        Npc("Germione Hanger", 2, "0", "I am studying.", "1", "Ouch! Who did that?", "PROFESSOR!",
+            "4", "My notes are ruined!", "I will tell!"),
+        Npc("Cafeteria Chef", 3, "0", "Out of my kitchen!",
+            "1", "#-1", "Mystery meat today.", "Now shoo!", "#-2", "Thanks! Have a cookie.",
+            "#-3", "Help? Take this to Dexter.", "{0",
+            "2", "#-1", "Still meat.", "#-2", "No more.", "#-3", "Thanks again!"),
+        Npc("Proffesor McRonald", 2, "0", "No running in the halls.",
+            "1", "Is that a paper ball?", "Detention! Game over."),
     };
 
     public static void Main()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         bool quit = false;
         Application.quitting += () => quit = true;
         Start();
@@ -74,11 +74,11 @@ public static class Game
         float seconds = 1;
         if (words[0] == "mouse")
         {
-            Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0);
+            Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
         }
         else if (words[0] == "wait")
         {
-            seconds = float.Parse(words[1], CultureInfo.InvariantCulture);
+            seconds = float.Parse(words[1]);
         }
         else
         {
@@ -103,7 +103,7 @@ public static class Game
             MethodInfo method = script.GetType().GetMethod(call[0]);
             if (method != null)
             {
-                method.Invoke(script, method.GetParameters().Select(p => Convert.ChangeType(call[1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+                method.Invoke(script, method.GetParameters().Select(p => Convert.ChangeType(call[1], p.ParameterType)).ToArray());
                 return;
             }
         }

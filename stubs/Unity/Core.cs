@@ -178,11 +178,7 @@ namespace UnityEngine
 
     public class TextAreaAttribute : Attribute
     {
-        public TextAreaAttribute()
-        {
-        }
-
-        public TextAreaAttribute(int minLines, int maxLines)
+        public TextAreaAttribute(int minLines = 1, int maxLines = 3)
         {
         }
     }
