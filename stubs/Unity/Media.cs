@@ -82,7 +82,7 @@ namespace UnityEngine.UI
 
 namespace TMPro
 {
-    public class TextMeshProUGUI : UnityEngine.EventSystems.UIBehaviour
+    public class TextMeshProUGUI : UIBehaviour
     {
         public string text = "";
     }
