@@ -148,8 +148,8 @@ public static class Game
         Timer timer = null;
         if (scene == 0)
         {
-            // The objects that live on across the scenes.
             GameObject nextSceneButton = Make("NextScene", null, false);
+            // The objects that live on across the scenes.
             GameObject manager = Make("SceneManager");
             GameObject settings = Make("Settings", manager, true, "Settings");
             lose = Make("Lose", manager, false, "lose");
@@ -180,9 +180,10 @@ public static class Game
         Add<Camera>(Make("Main Camera"));
         if (scene == 0)
         {
-            GameObject area = Make("TutorialArea", Make("Tutorial"));
+            GameObject tutorial = Make("Tutorial");
+            GameObject area = Make("TutorialArea", tutorial);
             Add<Image>(area, "sprite", new Sprite());
-            Add<TutorialScript>(area.transform.parent.gameObject, "tutorialButton", Make("TutorialButton", area), "getStartedButton", Make("GetStarted", area, false), "tutorialArea", area, "objectivesArea", Make("Objectives", area, false), "thingsToSetActive", characters.Concat(tutorialTexts).ToArray(), "time", timer);
+            Add<TutorialScript>(tutorial, "tutorialButton", Make("TutorialButton", area), "getStartedButton", Make("GetStarted", area, false), "tutorialArea", area, "objectivesArea", Make("Objectives", area, false), "thingsToSetActive", characters.Concat(tutorialTexts).ToArray(), "time", timer);
         }
     }
 
