@@ -89,7 +89,7 @@ public class GameTests
         Game.Run(60);
         Says("Mystery meat today.");
         Next();
-        Says("Now shoo!");
+        Says("T-1 hour to lunch. Shoo!");
         Next();
         Assert.False(Shown("Dialogue"));
         Talk("Cafeteria Chef");

@@ -77,7 +77,7 @@ public class DialogueManager : MonoBehaviour
 
 
                     // if string has a "-" in front, it's a decision point.
-                    if (few[1] == '-' || ((!choiceNotFound && choice != 0 && speaker.NPC_Name.Equals("Cafeteria Chef"))))
+                    if ((few.Length > 1 && few[1] == '-') || ((!choiceNotFound && choice != 0 && speaker.NPC_Name.Equals("Cafeteria Chef"))))
                     {
 
                         try
@@ -95,7 +95,7 @@ public class DialogueManager : MonoBehaviour
 
                             // Choice found, process rest of dialogue with the same char (e.g. "3-"), and no other choices.
 
-                            if (((few[2] >= '0') && (few[2] <= '3')) && choiceNotFound && few[2] > choice)
+                            if (((few[2] >= '0') && (few[2] <= '3')) && choiceNotFound && (few[2] - '0') > choice)
                             {
                                 //Other choices not allowed.
                                 break;
