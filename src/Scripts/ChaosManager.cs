@@ -48,12 +48,12 @@ public class ChaosManager : MonoBehaviour
             time.startTimer = false;
 
             // Disable input.
-            foreach (GameObject few in allNPCButtons)
+            foreach (GameObject button in allNPCButtons)
             {
-                if(few != null)
-                    if (few.activeInHierarchy)
+                if(button != null)
+                    if (button.activeInHierarchy)
                     {
-                        few.SetActive(false);
+                        button.SetActive(false);
                     }
 
                 

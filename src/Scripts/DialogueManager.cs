@@ -26,9 +26,9 @@ public class DialogueManager : MonoBehaviour
 
     public void StartConversation(NPC speaker)
     {
-        foreach (GameObject few in tutorialTexts)
+        foreach (GameObject tutorialText in tutorialTexts)
         {
-            few.SetActive(false);
+            tutorialText.SetActive(false);
         }
 
         dialogueArea.SetActive(true);
@@ -50,11 +50,11 @@ public class DialogueManager : MonoBehaviour
     {
         bool initialFound = false;
         bool choiceNotFound = false;
-        foreach (string few in speaker.dialogues)
+        foreach (string line in speaker.dialogues)
         {
             //Find first string that matches amount of events.
             //After finding, add to queue until the next one is not a part of the event.
-            if (few == eventsPassed.ToString() && !initialFound || initialFound)
+            if (line == eventsPassed.ToString() && !initialFound || initialFound)
             {
                 if (!initialFound)
                 {
@@ -66,7 +66,7 @@ public class DialogueManager : MonoBehaviour
                     //skip strings with same event (not the first time).
                     try
                     {
-                        if (int.Parse(few) > eventsPassed)
+                        if (int.Parse(line) > eventsPassed)
                         {
                             break; //leave strings after;
                         }
@@ -77,13 +77,13 @@ public class DialogueManager : MonoBehaviour
 
 
                     // if string has a "-" in front, it's a decision point.
-                    if ((few.Length > 1 && few[1] == '-') || ((!choiceNotFound && choice != 0 && speaker.NPC_Name.Equals("Cafeteria Chef"))))
+                    if ((line.Length > 1 && line[1] == '-') || ((!choiceNotFound && choice != 0 && speaker.NPC_Name.Equals("Cafeteria Chef"))))
                     {
 
                         try
                         {
                             //check if the char after the '-' char is equal to chosen choice.
-                            if ((few[2] - '0') != choice && !choiceNotFound)
+                            if ((line[2] - '0') != choice && !choiceNotFound)
                             {
                                 continue; // choice not found yet, and not found in iteration.
                             }
@@ -95,7 +95,7 @@ public class DialogueManager : MonoBehaviour
 
                             // Choice found, process rest of dialogue with the same char (e.g. "3-"), and no other choices.
 
-                            if (((few[2] >= '0') && (few[2] <= '3')) && choiceNotFound && (few[2] - '0') > choice)
+                            if (((line[2] >= '0') && (line[2] <= '3')) && choiceNotFound && (line[2] - '0') > choice)
                             {
                                 //Other choices not allowed.
                                 break;
@@ -108,7 +108,7 @@ public class DialogueManager : MonoBehaviour
 
                     }
 
-                    dialogues.Enqueue(few);
+                    dialogues.Enqueue(line);
 
                 }
             }

@@ -142,14 +142,14 @@ public class SceneActions : MonoBehaviour
 
         int events = FindObjectOfType<Interactables>().events.Count;
 
-        foreach(GameObject few in characters)
+        foreach(GameObject character in characters)
         {
-            if (few.activeInHierarchy)
+            if (character.activeInHierarchy)
             {
-                NPC npc = few.GetComponent<DialogueTrigger>().speaker;
+                NPC npc = character.GetComponent<DialogueTrigger>().speaker;
                 if (events == npc.removeAfterEvent && FindObjectOfType<DialogueManager>().currentDialogEnded)
                 {
-                    few.SetActive(false);
+                    character.SetActive(false);
                 }
             }
             

@@ -26,9 +26,9 @@ public class TutorialScript : MonoBehaviour
         getStartedButton.SetActive(false);
         tutorialArea.SetActive(false);
 
-        foreach (GameObject few in thingsToSetActive)
+        foreach (GameObject thing in thingsToSetActive)
         {
-            few.SetActive(true);
+            thing.SetActive(true);
         }
 
         time.startTimer = true;
