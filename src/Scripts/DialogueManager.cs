@@ -49,7 +49,7 @@ public class DialogueManager : MonoBehaviour
     private void DisplayDialogue(NPC speaker, int eventsPassed, int choice)
     {
         bool initialFound = false;
-        bool choiceNotFound = false;
+        bool choiceFound = false;
         foreach (string line in speaker.dialogues)
         {
             //Find first string that matches amount of events.
@@ -77,25 +77,25 @@ public class DialogueManager : MonoBehaviour
 
 
                     // if string has a "-" in front, it's a decision point.
-                    if ((line.Length > 1 && line[1] == '-') || ((!choiceNotFound && choice != 0 && speaker.NPC_Name.Equals("Cafeteria Chef"))))
+                    if ((line.Length > 1 && line[1] == '-') || ((!choiceFound && choice != 0 && speaker.NPC_Name.Equals("Cafeteria Chef"))))
                     {
 
                         try
                         {
                             //check if the char after the '-' char is equal to chosen choice.
-                            if ((line[2] - '0') != choice && !choiceNotFound)
+                            if ((line[2] - '0') != choice && !choiceFound)
                             {
                                 continue; // choice not found yet, and not found in iteration.
                             }
-                            else if(!choiceNotFound)
+                            else if(!choiceFound)
                             {
-                                choiceNotFound = true;
+                                choiceFound = true;
                                 continue; //Go to next iteration << Continue with the rest of the if/else block below if choiceFound.
                             }
 
                             // Choice found, process rest of dialogue with the same char (e.g. "3-"), and no other choices.
 
-                            if (((line[2] >= '0') && (line[2] <= '3')) && choiceNotFound && (line[2] - '0') > choice)
+                            if (((line[2] >= '0') && (line[2] <= '3')) && choiceFound && (line[2] - '0') > choice)
                             {
                                 //Other choices not allowed.
                                 break;
