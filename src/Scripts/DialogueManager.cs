@@ -169,7 +169,7 @@ public class DialogueManager : MonoBehaviour
         {
 
             //get int1
-            int flag = dialogues.Peek()[1] - '0';
+            int npcIndex = dialogues.Peek()[1] - '0';
 
             //end dialogue.
             EndDialogue();
@@ -178,7 +178,7 @@ public class DialogueManager : MonoBehaviour
             booleans.events.Add(true);
 
             //transfer to next dialogue.
-            StartConversation(nPCs[flag]);
+            StartConversation(nPCs[npcIndex]);
             return true;
 
         }
